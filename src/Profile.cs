@@ -75,7 +75,7 @@ public class Profile : MonoBehaviour
             var PlayerName = _displaynamein.text;
             var request = new UpdateUserTitleDisplayNameRequest { DisplayName = PlayerName };
             PlayFabClientAPI.UpdateUserTitleDisplayName(request,
-                result => { errorButton.SetActive(true);_error.text = "Player Display Name Update Successful";
+                result => { login._displayName = PlayerName; errorButton.SetActive(true);_error.text = "Player Display Name Update Successful";
                   _displaynameout.text = "Player Display Name: " + PlayerName; },
                 error => { errorButton.SetActive(true);_error.text = error.ErrorMessage;  });
             
@@ -88,7 +88,7 @@ public class Profile : MonoBehaviour
             var PlayerName = _displaynamein1.text;
             var request = new UpdateUserTitleDisplayNameRequest { DisplayName = PlayerName };
             PlayFabClientAPI.UpdateUserTitleDisplayName(request,
-                result => {   _displaynameout1.text = "Player Display Name: " + PlayerName; },
+                result => { login._displayName = PlayerName; _displaynameout1.text = "Player Display Name: " + PlayerName; },
                 error => { errorButton1.SetActive(true);_error1.text = error.ErrorMessage;  });
             
 
@@ -128,8 +128,8 @@ public class Profile : MonoBehaviour
 
         var request = new AddUsernamePasswordRequest { Email = email, Password = password, Username = username };
         // Setting login._email makes the other methods treat the player as registered, so
-        // LoadProfile and CloseProfile then switch to profileLogin.
-        PlayFabClientAPI.AddUsernamePassword ( request, result => { login._email = email; errorButton.SetActive(true);_error.text ="Registration Successful";  }, error => {  errorButton.SetActive(true);_error.text = error.ErrorMessage; });
+        // LoadProfile then opens profileLogin.
+        PlayFabClientAPI.AddUsernamePassword ( request, result => { login._email = email; login._userName = username; errorButton.SetActive(true);_error.text ="Registration Successful";  }, error => {  errorButton.SetActive(true);_error.text = error.ErrorMessage; });
 
     }
     
@@ -150,13 +150,12 @@ public class Profile : MonoBehaviour
     }
 
     /// <summary>
-    /// The test must match the one used on open; if registration succeeds while profileUpdaterNew
-    /// is open, this hides profileLogin instead.
+    /// Hides the panel that is open, which registration may have made differ from the one the email picks.
     /// </summary>
     public void CloseProfile()
     {
 
-        if (login._email == null || login._email == string.Empty)
+        if (profileUpdaterNew.activeSelf)
         {
             profileUpdaterNew.SetActive(false);
         }
