@@ -106,8 +106,8 @@ public class Profile : MonoBehaviour
         
         var email = _emailin1.text;
         var password = _pass1.text;
-        // A literal TitleId is sent with the request.
-        var request = new LoginWithEmailAddressRequest { Email = email, Password = password, TitleId="YOUR_TITLE_ID"};
+        // The title set in PlayFabSettings is sent with the request.
+        var request = new LoginWithEmailAddressRequest { Email = email, Password = password, TitleId=PlayFabSettings.TitleId};
         // The shown name comes from login._userName, not from the login result.
         PlayFabClientAPI.LoginWithEmailAddress(request, result => { userID.enabled = true; userID.text = login._userName + " Logged In"; errorButton1.SetActive(true);_error1.text ="Login Successful";  }, error => { errorButton1.SetActive(true);_error1.text = error.ErrorMessage;  });
         

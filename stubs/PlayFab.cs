@@ -17,6 +17,8 @@ namespace PlayFab
 		public string GenerateErrorReport() => ErrorMessage;
 	}
 
+	public static class PlayFabSettings { public static string TitleId; }
+
 	public static class PlayFabClientAPI
 	{
 		public const int StartingChips = 1000;	// the GD a new player gets
