@@ -130,8 +130,7 @@ public class Main : MonoBehaviour
 
 	public void StatsResult(GetLeaderboardResult result)
 	{
-		List<PlayerLeaderboardEntry> players = new List<PlayerLeaderboardEntry>();
-		players = result.Leaderboard;
+		List<PlayerLeaderboardEntry> players = result.Leaderboard;
 		int i = 1;
 		_playerstatsText.text = string.Empty;
 		_playerstatsText1.text = string.Empty;
